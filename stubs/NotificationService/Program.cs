@@ -43,7 +43,7 @@ namespace NotificationService
       var app = WebApplication.Create();
       app.Urls.Add(url);
       app.MapPost("/job", async (HttpRequest request) => Reply(await ForEachJob(request, job => jobs.TryAdd(job.Id, job))));
-      app.MapGet("/job/{id}", (string id) => Reply(true, jobs.Values.Where(job => job.Id == id).ToArray()));
+      app.MapGet("/job/{id}", (string id) => jobs.TryGetValue(id, out var job) ? Reply(true, job) : Reply(true));
       app.MapGet("/request/{id}", (string id) => Reply(true, jobs.Values.Where(job => job.RequestId == id).ToArray()));
       app.MapPatch("/job", async (HttpRequest request) => Reply(await ForEachJob(request, job => jobs.TryGetValue(job.Id, out var held) && jobs.TryUpdate(job.Id, job, held))));
       app.MapDelete("/job/{id}", (string id) => Reply(jobs.TryRemove(id, out _)));
