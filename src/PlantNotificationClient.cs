@@ -57,8 +57,7 @@ namespace Autodesk.Plant.Notification.Client
         var resource = response.Document.Resources.FirstOrMaybe();
         if (resource.HasValue)
         {
-          var result = JsonApiConvert.Deserialize<PlantNotificationResponse>(resource.Value, _serializerSettings).Status;
-          return result;
+          return JsonApiConvert.Deserialize<PlantNotificationResponse>(resource.Value, _serializerSettings).Status;
         }
       }
       return false;
@@ -77,8 +76,7 @@ namespace Autodesk.Plant.Notification.Client
         var resource = response.Document?.Resources?.FirstOrDefault();
         if (resource != null)
         {
-          var job = JsonApiConvert.Deserialize<PlantNotificationResponse>(resource, _serializerSettings)?.Jobs.FirstOrDefault();
-          return job;
+          return JsonApiConvert.Deserialize<PlantNotificationResponse>(resource, _serializerSettings)?.Jobs.FirstOrDefault();
         }
       }
       return null;
@@ -121,8 +119,7 @@ namespace Autodesk.Plant.Notification.Client
         var resource = response.Document.Resources.FirstOrDefault();
         if (resource != null)
         {
-          var result = JsonApiConvert.Deserialize<PlantNotificationResponse>(resource, _serializerSettings).Status;
-          return result;
+          return JsonApiConvert.Deserialize<PlantNotificationResponse>(resource, _serializerSettings).Status;
         }
       }
       return false;
@@ -142,8 +139,7 @@ namespace Autodesk.Plant.Notification.Client
         var resource = response.Document.Resources.FirstOrDefault();
         if (resource != null)
         {
-          var result = JsonApiConvert.Deserialize<PlantNotificationResponse>(resource, _serializerSettings).Status;
-          return result;
+          return JsonApiConvert.Deserialize<PlantNotificationResponse>(resource, _serializerSettings).Status;
         }
       }
       return false;
